@@ -43,7 +43,7 @@ namespace TorraRio
             try
             {
                 // Get it from DisplayName string
-                NativeUsbLib.Device oDevice = oUsbInfoControl.GetDeviceInfByDisplayName(DisplayName.ToString());
+                NativeUsbLib.Device oDevice = oUsbInfoControl.GetDeviceInfByDisplayName(DisplayName);
                 // The device cache is refreshed only after a miss, and only once. A device
                 // attached since the last enumeration can still be found without paying for a
                 // refresh on every call.
@@ -53,7 +53,7 @@ namespace TorraRio
                     oUsbInfoControl.Refresh();
 
                     // Try again
-                    oDevice = oUsbInfoControl.GetDeviceInfByDisplayName(DisplayName.ToString());
+                    oDevice = oUsbInfoControl.GetDeviceInfByDisplayName(DisplayName);
                     if (oDevice == null)
                     {
                         // On a miss the earlier selection is kept, so the getters keep reporting
