@@ -367,8 +367,8 @@ namespace TorraRio
                 // Both sides are lowercased and stripped of "\", "#", "_" and "&" so that an
                 // instance id matches even when the display name spells its separators
                 // differently. For example, "PCI\VEN_ABCD&DEV_0001\3&11" becomes
-                // "pciveanbcddev0001311"-style text, "pcivenabcddev0001311", and the first node
-                // whose stripped id is contained in it wins.
+                // "pcivenabcddev0001311", and the first node whose stripped id is contained in it
+                // wins.
                 CurrentDevicePcieInfo = nodeInfolist
                     .FirstOrDefault(x => !string.IsNullOrWhiteSpace(x.InstanceId) && compareString.Contains(x.InstanceId.Replace("\\", "").Replace("#", "").Replace("_", "").Replace("&", "").ToLower()));
 
